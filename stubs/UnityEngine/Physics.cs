@@ -22,7 +22,8 @@ namespace UnityEngine {
 		internal Rigidbody body {
 			get {
 				for (Transform t = transform; t != null; t = t.parent) {
-					if (t.GetComponent<Rigidbody>() != null) return t.GetComponent<Rigidbody>();
+					Rigidbody b = t.GetComponent<Rigidbody>();
+					if (b != null) return b;
 				}
 				return null;
 			}
