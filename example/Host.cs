@@ -137,10 +137,8 @@ public static class Host {
 	// starts the game afresh in a scene, built and started
 	public static void Load(string scene) {
 		PlayerPrefs.DeleteAll();
-		Input.keys.Clear();
-		Input.axes.Clear();
 		Application.LoadLevel(scene);
-		Engine.Step(1 / 60f);
+		Play("1");
 	}
 
 	// one input line: FRAMES WORD...
