@@ -45,6 +45,9 @@ public class GameTests {
 		Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 		Assert.Equal(1, p.transform.forward.x, 3);
 		Assert.Equal(0.174, Camera.main.transform.forward.y, 3);
+		// the camera tips no further than straight up
+		Play("1 MouseY=200");
+		Assert.Equal(1, Camera.main.transform.forward.y, 3);
 	}
 
 	[Fact]
@@ -96,6 +99,14 @@ public class GameTests {
 		Play("1 R", "1");
 		Assert.NotSame(p, Player.Instance);
 		Assert.Equal(10, Player.Instance.health);
+		// away from the middle too, the hit pushes straight back and the art faces it
+		p = Start("Level1", "30 D", "120");
+		Vector3 from = p.transform.position;
+		GameObject shot = (GameObject)Object.Instantiate(Resources.Load("_Art/EnemyBullet"), from + Vector3.forward * 2, Quaternion.identity);
+		shot.GetComponent<Rigidbody>().velocity = Vector3.forward * -10;
+		Play("30");
+		Assert.Equal(from.x, p.transform.position.x, 2);
+		Assert.True(p.ourArt.transform.forward.z > 0.99);
 	}
 
 	[Fact]
@@ -203,6 +214,9 @@ public class GameTests {
 		// the camera is now inside the placed block, and the spot in front of the first one is taken: the shape stays put
 		GameObject shape = Engine.objects.Single(o => o.name == "Cube(Clone)" && !o.GetComponent<Collider>().enabled);
 		Assert.True(shape.transform.localPosition == new Vector3(0, 0, -2));
+		// with no blocks left, Delete still takes one back
+		Play("1 Mouse0", "1 Delete");
+		Assert.Equal(1, p.GetComponent<PlayerConstruction>().numberOfBlocksAvailable);
 	}
 
 	[Fact]

@@ -72,6 +72,7 @@ namespace UnityEngine {
 
 	public static class Mathf {
 		public static float Abs(float f) => Math.Abs(f);
+		public static float Clamp(float value, float min, float max) => Math.Clamp(value, min, max);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
 	}
 

@@ -62,12 +62,13 @@ public class Player : MonoBehaviour {
 
 	public void TakeDamage(int amount, Vector3 location = default(Vector3)) {
 		if (location != Vector3.zero) {
+			location -= transform.position;
 			location.y = 0;
 			RotateArt(ourArt.transform.position + location);
 			ourArt.transform.LookAt(ourArt.transform.position + location);
 			Vector3 relativePosition = transform.position;
 			relativePosition.y = 0;
-			relativePosition = relativePosition + location;
+			relativePosition = location;
 			GetComponent<Rigidbody>().AddForce(-relativePosition.normalized * 10000);
 			GetComponent<Rigidbody>().AddForce(new Vector3(0, 5000, 0));
 			GetComponent<Movement>().DisableMovement();

@@ -59,7 +59,7 @@ public class PlayerConstruction : MonoBehaviour {
 			}else {
 				RaycastHit hit;
 				if (Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, 100f) && hit.collider.gameObject.tag == "BuildingBlock" && hit.collider.gameObject != currentConstructionShape) {
-					if (numberOfBlocksAvailable > 0) {
+					if (numberOfBlocksAvailable > 0 || Input.GetKeyDown(KeyCode.Delete)) {
 						if (currentConstructionShape == null ){
 							currentConstructionShape = Instantiate(constructionShapeResource[requestingBlockNumber - 1]) as GameObject;
 							currentConstructionShape.transform.parent = objectToBuild.transform;

@@ -5,6 +5,7 @@ public class PlayerLook : MonoBehaviour {
 	public float lookSpeed;
 	public GameObject character;
 	public static PlayerLook Instance {get; private set;}
+	private float pitch;
 	// Use this for initialization
 	void Start () {
 		Instance = this;
@@ -24,6 +25,8 @@ public class PlayerLook : MonoBehaviour {
 			character.transform.Rotate(new Vector3(0, mouseX, 0));
 		}
 		if (mouseY != 0) {
+			mouseY = Mathf.Clamp(mouseY, pitch - 90, pitch + 90);
+			pitch -= mouseY;
 			transform.Rotate(new Vector3(-mouseY, 0, 0));
 		}
 	}
