@@ -66,8 +66,7 @@ public class Player : MonoBehaviour {
 			location.y = 0;
 			RotateArt(ourArt.transform.position + location);
 			ourArt.transform.LookAt(ourArt.transform.position + location);
-			Vector3 relativePosition = location;
-			GetComponent<Rigidbody>().AddForce(-relativePosition.normalized * 10000);
+			GetComponent<Rigidbody>().AddForce(-location.normalized * 10000);
 			GetComponent<Rigidbody>().AddForce(new Vector3(0, 5000, 0));
 			GetComponent<Movement>().DisableMovement();
 		}

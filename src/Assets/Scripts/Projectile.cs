@@ -27,7 +27,7 @@ public class Projectile : MonoBehaviour {
 		if (col.gameObject.tag == "Enemy") {
 			col.gameObject.SendMessage("TakeDamage", 3);
 		} else {
-			Destroy((Instantiate(groundCollision, transform.position, Quaternion.identity) as GameObject), 1);
+			Destroy(Instantiate(groundCollision, transform.position, Quaternion.identity), 1);
 		}
 		Destroy(gameObject);
 	}
