@@ -20,19 +20,19 @@ public class Movement : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (!Player.Instance.isDead && timeDisabled <= 0) {
-			Player.Instance.ourAnimator.SetBool("Stunned", false);
+			Player.Instance.ourAnimator.SetBool(Player.STUNNED, false);
 			if (gameObject.layer != 9) {
 				gameObject.layer = 9;
 			}
 			bool grounded = IsGrounded();
 			if (Input.GetKeyDown(KeyCode.Space) && grounded) {
 				ourRigidbody.velocity = new Vector3(ourRigidbody.velocity.x, Player.Instance.jumpPower, ourRigidbody.velocity.z);
-				Player.Instance.ourAnimator.SetTrigger("Jump");
-				Player.Instance.ourAnimator.SetBool("Airborne", true);
+				Player.Instance.ourAnimator.SetTrigger(Player.JUMP);
+				Player.Instance.ourAnimator.SetBool(Player.AIRBORNE, true);
 			} else if (grounded) {
-				Player.Instance.ourAnimator.SetBool("Airborne", false);
+				Player.Instance.ourAnimator.SetBool(Player.AIRBORNE, false);
 			} else {
-				Player.Instance.ourAnimator.SetBool("Airborne", true);
+				Player.Instance.ourAnimator.SetBool(Player.AIRBORNE, true);
 				if (puffParticle.isPlaying) {
 					puffParticle.Stop();
 				}
@@ -54,9 +54,9 @@ public class Movement : MonoBehaviour {
 				rightMovement += movementAccel;
 			}
 			if (forwardMovement == 0 && rightMovement == 0) {
-				Player.Instance.ourAnimator.SetBool("Decelerating", true);
+				Player.Instance.ourAnimator.SetBool(Player.SCREECHINGSTOP, true);
 			} else {
-				Player.Instance.ourAnimator.SetBool("Decelerating", false);
+				Player.Instance.ourAnimator.SetBool(Player.SCREECHINGSTOP, false);
 			}
 
 
@@ -83,7 +83,7 @@ public class Movement : MonoBehaviour {
 				puffParticle.Stop();
 			}
 
-			Player.Instance.ourAnimator.SetFloat("MovementSpeed", currentSpeed.magnitude);
+			Player.Instance.ourAnimator.SetFloat(Player.MOVEMENTSPEED, currentSpeed.magnitude);
 		} else {
 			if (puffParticle.isPlaying) {
 				puffParticle.Stop();
@@ -108,7 +108,7 @@ public class Movement : MonoBehaviour {
 	}
 
 	public void DisableMovement() {
-		Player.Instance.ourAnimator.SetBool("Stunned", true);
+		Player.Instance.ourAnimator.SetBool(Player.STUNNED, true);
 		timeDisabled = 1.5f;
 	}
 }

@@ -106,10 +106,10 @@ public class PlayerConstruction : MonoBehaviour {
 	private Vector3 SnapViewToAxis(Vector3 value, float angleToSnap = 90) {
 		if (Mathf.Abs(value.x) >= Mathf.Abs(value.z))
 		{
-			return new Vector3(1,0,0);
+			return Vector3.right;
 		} else
 		{
-			return new Vector3(0,0,1);
+			return Vector3.forward;
 		}
 	}
 
