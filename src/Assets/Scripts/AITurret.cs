@@ -29,8 +29,8 @@ public class AITurret : MonoBehaviour {
 
 	void Fire() {
 		timeRemainingForNextShot = timeBetweenShots;
-		GameObject bulletComponent = Instantiate(ourBullet, transform.position, Quaternion.identity) as GameObject;
-		bulletComponent.GetComponent<Rigidbody>().velocity = (transform.forward) * 20;
+		GameObject shot = Instantiate(ourBullet, transform.position, Quaternion.identity) as GameObject;
+		shot.GetComponent<Rigidbody>().velocity = (transform.forward) * 20;
 	}
 
 	public void OnCollisionEnter(Collision col) {

@@ -42,8 +42,8 @@ public class EnemyAi : MonoBehaviour {
 	}
 
 	private void Fire() {
-		GameObject component = Object.Instantiate(bullet) as GameObject;
-		component.transform.position = transform.position;
-		component.GetComponent<Rigidbody>().velocity = transform.forward * 10;
+		GameObject shot = Object.Instantiate(bullet) as GameObject;
+		shot.transform.position = transform.position;
+		shot.GetComponent<Rigidbody>().velocity = transform.forward * 10;
 	}
 }
