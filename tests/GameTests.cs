@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job through the scenes of the example, played as its input lines.
+// What the game does, through the scenes of the example, played as its input lines.
 public class GameTests {
 	static Player Start(string scene, params string[] lines) {
 		Host.Load(scene);
